@@ -41,7 +41,7 @@ public class Quiz : MonoBehaviour
     {
         // Only Normal mode has a real 180 s limit; the other modes get a time so large it never
         // runs out in practice.
-        if ((int)mode == (int)QuizMode.Normal)
+        if ((int)mode == (int)QuizMode.RankMode)
         {
             START_TIME = 180f;
         }
@@ -132,7 +132,7 @@ public class Quiz : MonoBehaviour
 
     private void LoadNewQuestion()
     {
-        if ((int)mode == (int)QuizMode.Normal)
+        if ((int)mode == (int)QuizMode.RankMode)
         {
             // Normal mode draws from the whole list and ignores startRange and endRange.
             var (question, answer, index) = quizData.GetRandomQuestion(0, quizData.quizList.Count); // ランダムな範囲
@@ -187,7 +187,7 @@ public class Quiz : MonoBehaviour
         // Only the response is trimmed; both sides are compared case-insensitively.
         if (response.Trim().ToLower() == correctAnswer.ToLower())
         {
-            if ((int)mode == (int)QuizMode.Normal)
+            if ((int)mode == (int)QuizMode.RankMode)
             {
                 correctStreak++;
                 int bonus = GetStreakBonus(correctStreak);

@@ -4,7 +4,7 @@ using UnityEngine;
 public partial class QuizData : MonoBehaviour
 {
     // 0 => (Japanese, English)
-    List<(string, string)> quizList = new List<(string, string)>
+    public List<(string, string)> quizList = new List<(string, string)>
     {
         ("非常に重要な(to, for～)； 生命の", "vital"),
         ("生き生きとした, 鮮やかな", "vivid"),

@@ -5,7 +5,6 @@ using UnityEngine;
 public partial class QuizData : MonoBehaviour {
     [SerializeField]
     Quiz quiz;
-    public List<(string, string)> quizList;
 
     public (string, string, int) GetRandomQuestion(int a, int b) {
         // Int overload of Random.Range excludes b, so positions a..b-1; a equal to b returns a; b

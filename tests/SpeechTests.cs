@@ -1,0 +1,92 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Xunit;
+
+public class SpeechTests : Scenes
+{
+    private const string Text = "おはようございます。今日は良い天気ですね。";
+
+    private string[] Said => Directory.GetFiles(folder, "*.wav");
+
+    // The sound's bytes once its file is whole: its header then tells the same length that the file holds.
+    private static byte[] Sound(string wav)
+    {
+        for (int tries = 0; tries < 300; tries++, Thread.Sleep(100))
+        {
+            byte[] bytes = File.ReadAllBytes(wav);
+            if (bytes.Length >= 44 && BitConverter.ToInt32(bytes, 40) == bytes.Length - 44) return bytes[44..];
+        }
+        throw new TimeoutException(wav);
+    }
+
+    private static void AssertSaid(string wav, double atLeastSeconds)
+    {
+        byte[] sound = Sound(wav);
+        Assert.True(sound.Length >= atLeastSeconds * 48000 * 2, sound.Length + " bytes");
+        Assert.Contains(Enumerable.Range(0, sound.Length / 2), i => Math.Abs(BitConverter.ToInt16(sound, 2 * i)) > 1000);
+    }
+
+    [Fact]
+    public void SpeakSaysItsTextInTheNeutralVoice()
+    {
+        Open("Speak");
+        AssertSaid(Assert.Single(Said), 2);
+        Assert.EndsWith("-tohoku-f01-neutral.wav", Said[0]);
+    }
+
+    [Fact]
+    public void SpeakRandomVoiceSaysItsTextInAnInstalledVoice()
+    {
+        Open("SpeakRandomVoice");
+        string wav = Assert.Single(Said);
+        AssertSaid(wav, 2);
+        string voice = Path.GetFileNameWithoutExtension(wav).Split('-', 4)[3];
+        Assert.True(File.Exists(Path.Combine(AppContext.BaseDirectory, "voices", voice + ".htsvoice")), voice);
+    }
+
+    [Fact]
+    public void SpeakVoiceSelectedSaysItsTextInTheNamedVoiceAndLogsAMissingOne()
+    {
+        Open("SpeakVoiceSelected", "voiceName=mei_sad", "text=こんにちは");
+        AssertSaid(Assert.Single(Said), 0.5);
+        Assert.EndsWith("-mei_sad.wav", Said[0]);
+
+        var log = new StringWriter();
+        Console.SetError(log);
+        Open("SpeakVoiceSelected", "voiceName=nobody");
+        Console.SetError(new StreamWriter(Console.OpenStandardError()) { AutoFlush = true });
+        Assert.Contains("open_jtalk (nobody): ", log.ToString());
+        Assert.Single(Said);
+    }
+
+    [Fact]
+    public void StoppableIsCutOffByStop()
+    {
+        Open("Stoppable", "text=" + Text);
+        Press("s");
+        for (int tries = 0; tries < 100 && Said.Length == 0; tries++) Thread.Sleep(100);
+        Thread.Sleep(1000);
+        Press("x");
+        byte[] stopped = Sound(Assert.Single(Said));
+        AssertSaid(Said[0], 0.5);
+        File.Delete(Said[0]);
+
+        Press("s");
+        for (int tries = 0; tries < 100 && Said.Length == 0; tries++) Thread.Sleep(100);
+        Assert.True(stopped.Length < Sound(Said[0]).Length - 48000 * 2);
+    }
+
+    [Fact]
+    public void VoiceTypeInfoLogsEveryInstalledVoice()
+    {
+        var log = new StringWriter();
+        Console.SetError(log);
+        Open("VoiceTypeInfo");
+        Console.SetError(new StreamWriter(Console.OpenStandardError()) { AutoFlush = true });
+        var voices = Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "voices")).Select(Path.GetFileNameWithoutExtension);
+        Assert.Equal(voices.OrderBy(v => v), log.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries).OrderBy(v => v));
+        Assert.Contains("tohoku-f01-neutral", voices);
+    }
+}
