@@ -21,6 +21,21 @@ public class SpeechTests : Scenes
         throw new TimeoutException(wav);
     }
 
+    private string FirstSaid()
+    {
+        for (int tries = 0; tries < 100 && Said.Length == 0; tries++) Thread.Sleep(100);
+        return Said[0];
+    }
+
+    private static string Logged(Action act)
+    {
+        var log = new StringWriter();
+        Console.SetError(log);
+        act();
+        Console.SetError(new StreamWriter(Console.OpenStandardError()) { AutoFlush = true });
+        return log.ToString();
+    }
+
     private static void AssertSaid(string wav, double atLeastSeconds)
     {
         byte[] sound = Sound(wav);
@@ -53,11 +68,7 @@ public class SpeechTests : Scenes
         AssertSaid(Assert.Single(Said), 0.5);
         Assert.EndsWith("-mei_sad.wav", Said[0]);
 
-        var log = new StringWriter();
-        Console.SetError(log);
-        Open("SpeakVoiceSelected", "voiceName=nobody");
-        Console.SetError(new StreamWriter(Console.OpenStandardError()) { AutoFlush = true });
-        Assert.Contains("open_jtalk (nobody): ", log.ToString());
+        Assert.Contains("open_jtalk (nobody): ", Logged(() => Open("SpeakVoiceSelected", "voiceName=nobody")));
         Assert.Single(Said);
     }
 
@@ -66,27 +77,23 @@ public class SpeechTests : Scenes
     {
         Open("Stoppable", "text=" + Text);
         Press("s");
-        for (int tries = 0; tries < 100 && Said.Length == 0; tries++) Thread.Sleep(100);
+        string wav = FirstSaid();
         Thread.Sleep(1000);
         Press("x");
-        byte[] stopped = Sound(Assert.Single(Said));
-        AssertSaid(Said[0], 0.5);
-        File.Delete(Said[0]);
+        byte[] stopped = Sound(wav);
+        AssertSaid(wav, 0.5);
+        File.Delete(wav);
 
         Press("s");
-        for (int tries = 0; tries < 100 && Said.Length == 0; tries++) Thread.Sleep(100);
-        Assert.True(stopped.Length < Sound(Said[0]).Length - 48000 * 2);
+        Assert.True(stopped.Length < Sound(FirstSaid()).Length - 48000 * 2);
     }
 
     [Fact]
     public void VoiceTypeInfoLogsEveryInstalledVoice()
     {
-        var log = new StringWriter();
-        Console.SetError(log);
-        Open("VoiceTypeInfo");
-        Console.SetError(new StreamWriter(Console.OpenStandardError()) { AutoFlush = true });
+        string log = Logged(() => Open("VoiceTypeInfo"));
         var voices = Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "voices")).Select(Path.GetFileNameWithoutExtension);
-        Assert.Equal(voices.OrderBy(v => v), log.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries).OrderBy(v => v));
+        Assert.Equal(voices.OrderBy(v => v), log.Split('\n', StringSplitOptions.RemoveEmptyEntries).OrderBy(v => v));
         Assert.Contains("tohoku-f01-neutral", voices);
     }
 }

@@ -41,7 +41,7 @@ namespace UnityEngine
         {
             Time.time += deltaTime;
             Input.BeginFrame(keys);
-            var behaviours = scene.Where(o => o.activeSelf).SelectMany(o => o.components).ToList();
+            var behaviours = Active().ToList();
             foreach (var behaviour in behaviours.Where(b => !b.started))
             {
                 behaviour.started = true;
@@ -143,9 +143,14 @@ namespace UnityEngine
             }
         }
 
+        private static IEnumerable<MonoBehaviour> Active()
+        {
+            return scene.Where(o => o.activeSelf).SelectMany(o => o.components);
+        }
+
         private static void Draw()
         {
-            string screen = string.Join("\n", scene.Where(o => o.activeSelf).SelectMany(o => o.components).OfType<UI.Text>().Select(t => t.text));
+            string screen = string.Join("\n", Active().OfType<UI.Text>().Select(t => t.text));
             if (screen == shown) return;
             shown = screen;
             if (Console.IsOutputRedirected) Console.WriteLine();
