@@ -54,24 +54,25 @@ public static class OpenJTalk
     private static void Say(string text, string voiceName, double speed, CancellationToken stop)
     {
         string input = Path.GetTempFileName(), wav = Path.GetTempFileName();
-        File.WriteAllText(input, text);
-        var start = new ProcessStartInfo("open_jtalk") { RedirectStandardError = true };
-        foreach (var argument in new[] { "-x", Dictionary, "-m", Path.Combine(VoiceFolder, voiceName + ".htsvoice"), "-r", speed.ToString(CultureInfo.InvariantCulture), "-ow", wav, input })
-            start.ArgumentList.Add(argument);
-        using (var openJTalk = Process.Start(start))
+        try
         {
+            File.WriteAllText(input, text);
+            var start = new ProcessStartInfo("open_jtalk") { RedirectStandardError = true };
+            foreach (var argument in new[] { "-x", Dictionary, "-m", Path.Combine(VoiceFolder, voiceName + ".htsvoice"), "-r", speed.ToString(CultureInfo.InvariantCulture), "-ow", wav, input })
+                start.ArgumentList.Add(argument);
+            using var openJTalk = Process.Start(start);
             string error = openJTalk.StandardError.ReadToEnd();
             openJTalk.WaitForExit();
-            File.Delete(input);
             if (openJTalk.ExitCode != 0)
-            {
                 Debug.Log("open_jtalk (" + voiceName + "): " + error.Trim());
-                File.Delete(wav);
-                return;
-            }
+            else
+                Play(File.ReadAllBytes(wav), voiceName, stop);
         }
-        Play(File.ReadAllBytes(wav), voiceName, stop);
-        File.Delete(wav);
+        finally
+        {
+            File.Delete(input);
+            File.Delete(wav);
+        }
     }
 
     // The speaker: the samples of a canonical wav (44-byte header) go into a file of their own as fast as they are

@@ -36,11 +36,12 @@ public class SpeechTests : Scenes
         return log.ToString();
     }
 
-    private static void AssertSaid(string wav, double atLeastSeconds)
+    private static byte[] AssertSaid(string wav, double atLeastSeconds)
     {
         byte[] sound = Sound(wav);
         Assert.True(sound.Length >= atLeastSeconds * 48000 * 2, sound.Length + " bytes");
         Assert.Contains(Enumerable.Range(0, sound.Length / 2), i => Math.Abs(BitConverter.ToInt16(sound, 2 * i)) > 1000);
+        return sound;
     }
 
     [Fact]
@@ -80,8 +81,7 @@ public class SpeechTests : Scenes
         string wav = FirstSaid();
         Thread.Sleep(1000);
         Press("x");
-        byte[] stopped = Sound(wav);
-        AssertSaid(wav, 0.5);
+        byte[] stopped = AssertSaid(wav, 0.5);
         File.Delete(wav);
 
         Press("s");
