@@ -86,9 +86,9 @@ public class Quiz : MonoBehaviour
                 }
                 else if (c == '\n' || c == '\r')
                 {
-                    // Each Enter starts a separate check; quizing is only cleared inside the
-                    // coroutine, so Enter twice in one frame starts it twice.
+                    // One check per frame; what follows the Enter is dropped with the response.
                     StartCoroutine(CheckAnswer());
+                    break;
                 }
                 else if (c == '\b' && response.Length > 0) // Backspace
                 {
@@ -102,8 +102,8 @@ public class Quiz : MonoBehaviour
         }
         else
         {
-            // Only reachable after a check or game end has set quizing to false.
-            if (Input.GetKeyDown(KeyCode.Q)) //Due to the execution order, it is necessary to process it 
+            // Reached in the pause after a check too, so Q goes back only once the game has ended.
+            if (Input.GetKeyDown(KeyCode.Q) && Q.activeSelf) //Due to the execution order, it is necessary to process it 
             {
                 SceneManager.LoadScene("StartScene");
             }
@@ -124,7 +124,7 @@ public class Quiz : MonoBehaviour
         timerText.text = "Time: " + Mathf.Ceil(timeRemaining) + "s";
         scoreText.text = "Score: " + score;
         // 強制終了
-        if (Input.GetKeyDown(KeyCode.Q) && Input.GetKeyDown(KeyCode.P))
+        if ((Input.GetKey(KeyCode.Q) && Input.GetKeyDown(KeyCode.P)) || (Input.GetKeyDown(KeyCode.Q) && Input.GetKey(KeyCode.P)))
         {
             EndGame();
         }
@@ -160,8 +160,13 @@ public class Quiz : MonoBehaviour
         else if (mode == QuizMode.MistakePracticeMode)
         {
             Debug.Log(Random.Range(0, incorrectIndicesList.Count));
-            // Throws if there are no saved mistakes, because Random.Range(0, 0) returns 0 and the
-            // list is empty.
+            // With no saved mistakes there is nothing to ask, so the game ends at once.
+            if (incorrectIndicesList.Count == 0)
+            {
+                correctAnswer = " ";
+                EndGame();
+                return;
+            }
             int selectedIndex = incorrectIndicesList[Random.Range(0, incorrectIndicesList.Count)];
             var (question, answer, index) = quizData.GetRandomInCorrectQuestion(selectedIndex);
             Debug.Log(question + answer + index);

@@ -1730,7 +1730,7 @@ public partial class QuizData : MonoBehaviour
         ("本物の、純粋の、心からの", "genuine"),
         ("本物の、本場の", "authentic"),
         ("偽物の", "fake"),
-        ("(わざと)間違った、偽の", "FALSE"),
+        ("(わざと)間違った、偽の", "false"),
         ("心からの、誠実な", "sincere"),
         ("全くの", "sheer"),
         ("手の込んだ、精巧な", "elaborate"),

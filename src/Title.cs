@@ -42,6 +42,7 @@ public class Title : MonoBehaviour
         PlayerPrefs.DeleteKey("IncorrectIndices");
         // Save flushes the deletions to disk now rather than waiting for a normal quit.
         PlayerPrefs.Save();
+        highScoreText.text = "ハイスコア:0";
         Debug.Log("ハイスコアと間違えた問題リストをリセットしました");
     }
 }

@@ -141,6 +141,11 @@ public class QuizTests : Scenes
     [Fact]
     public void MistakePracticeAsksTheStoredMistakesAndDropsTheRightOnes()
     {
+        Open("MainQuizScreen", "mode=MistakePracticeMode");
+        Assert.StartsWith("Game Over!", Shown("resultText"));
+        Press("q");
+        Assert.NotNull(Object("Title"));
+
         Store(0, "7");
         Open("MainQuizScreen", "mode=MistakePracticeMode");
         Assert.Equal(Object("Quiz").GetComponent<QuizData>().quizList[7].Item1, Shown("questionText"));
@@ -216,15 +221,14 @@ public class QuizTests : Scenes
     }
 
     [Fact]
-    public void QGoesBackToTheTitleOnlyOnceQuizingHasStopped()
+    public void QGoesBackToTheTitleOnlyOnceTheGameHasEnded()
     {
         Open("MainQuizScreen");
         Press("q");
         Assert.Equal("q|", Shown("responseText"));
-        Assert.NotNull(Object("Quiz"));
-
         Press("\r");
+        Wait(1);
         Press("q");
-        Assert.NotNull(Object("Title"));
+        Assert.NotNull(Object("Quiz"));
     }
 }
